@@ -124,12 +124,11 @@ public class JobTests : SceneTest {
         Assert.Equal(0.5f, zone.transform.parent.position.y, 0.1f);
         Assert.Equal(10, zone.spriteMask.localScale.x, 0.1f);
         Assert.Equal(zone.spriteMask.localScale.x - 1.5f, zone.transform.localScale.x, 3);
-        Assert.Equal(1, player.health);
         Outside(player, true);
-        Play(1);
+        Play(frame);
         Outside(player, false);
-        Play(1);
-        Assert.Equal(0.5f, player.health, 0.02f);
+        Play(2);
+        Assert.Equal(0.99f, player.health, 3);
         Play(6.8f);
         Assert.Equal("", player.resultText.text);
         Play(0.4f);
@@ -145,9 +144,11 @@ public class JobTests : SceneTest {
         Assert.Equal(0.75f, healthBar.fillAmount);
         Outside(player, true);
         Play(2);
-        Assert.Equal((0, "You are dead!", 1), (healthBar.GetComponentInParent<CanvasGroup>().alpha, player.resultText.text, player.resultText.GetComponentInParent<CanvasGroup>().alpha));
+        Assert.Equal((0, 0, "You are dead!", 1), (player.health, healthBar.GetComponentInParent<CanvasGroup>().alpha, player.resultText.text, player.resultText.GetComponentInParent<CanvasGroup>().alpha));
+        Outside(player, false);
+        Input.axes["Horizontal"] = 1;
         Play(10);
-        Assert.Equal("You are dead!", player.resultText.text);
+        Assert.Equal(("You are dead!", 0), (player.resultText.text, player.GetComponent<Rigidbody2D>().velocity.magnitude));
         Input.keysDown.Add(KeyCode.Space);
         Play(frame);
         Assert.Equal("main_menu", SceneManager.activeScene);
@@ -163,14 +164,16 @@ public class RuleTests : SceneTest {
         hitbox.requireTag = "";
         Hit(hitbox, player);
         Hit(hitbox, enemy);
-        Assert.Equal((1, 1), (player.health, enemy.health));
+        Hit(hitbox, Object.FindObjectsOfType<EnemyController>()[1]);
+        Assert.Equal((1, 1, 1), (player.health, enemy.health, hitbox.hit.plays));
     }
 
     [Fact]
     public void FadingInEnemyTakesNoHit() {
         EnemyController enemy = Enemy(1.5f);
         Hit(Attack(), enemy);
-        Assert.Equal(2, enemy.health);
+        Play(frame);
+        Assert.Equal((2, 0), (enemy.health, enemy.GetComponent<Rigidbody2D>().velocity.magnitude));
     }
 
     [Fact]
