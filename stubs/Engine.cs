@@ -25,7 +25,7 @@ public static class Engine {
             Call(behaviour, "Start");
         }
         Send("FixedUpdate");
-        foreach (Rigidbody2D body in objects.SelectMany(obj => obj.components).OfType<Rigidbody2D>()) {
+        foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>()) {
             body.transform.position += (Vector3)(body.velocity * deltaTime);
         }
         Resume(wait => wait is WaitForFixedUpdate);
@@ -57,8 +57,7 @@ public static class Engine {
         }
     }
 
-    private static List<MonoBehaviour> Behaviours() =>
-        objects.SelectMany(obj => obj.components).OfType<MonoBehaviour>().Where(behaviour => behaviour.enabled).ToList();
+    private static List<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>().Where(behaviour => behaviour.enabled).ToList();
 
     private static void Send(string message) {
         foreach (MonoBehaviour behaviour in Behaviours().Where(behaviour => behaviour.started)) {
