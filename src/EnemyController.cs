@@ -49,8 +49,7 @@ public class EnemyController : Actor {
     }
 
     protected override Vector2 GetMovement() {
-        Vector2 direction = target.transform.position - transform.position;
-        return direction;
+        return target.transform.position - transform.position;
     }
 
     protected override void OnDeath() {
