@@ -18,7 +18,7 @@ public class Damager : MonoBehaviour
     private List<Actor> hits = new List<Actor>();
 
     void Start() {
-        StartCoroutine(DestructorAfterDelay());
+        StartCoroutine(DestroyAfterDelay());
         sfx = PlayerPrefs.GetString("sfx", "ON").Equals("ON");
     }
     private void OnTriggerStay2D(Collider2D collision) {
@@ -39,7 +39,7 @@ public class Damager : MonoBehaviour
         }
     }
 
-    private IEnumerator DestructorAfterDelay() {
+    private IEnumerator DestroyAfterDelay() {
         // The collider stays live for a couple of physics steps so overlaps get reported, then is
         // disabled; the object survives until its sound ends.
         yield return new WaitForFixedUpdate();
